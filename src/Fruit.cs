@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using Msg;
 
 
 public class Fruit : MonoBehaviour
