@@ -150,6 +150,7 @@ public static class Scene
         Fruit fruit = Add<Fruit>(prefabs, "fruit");
         fruit.iconNode = Child(fruit, "iconNode");
         fruit.iconImg = Add<Image>(fruit.iconNode, "iconImg");
+        fruit.spriteList = data.fruitList.Select(n => new Sprite { name = "fruit/" + n }).ToArray();
         Resources.Register("prefab/ui/play/fruit", fruit.gameObject);
         Resources.Register("prefab/ui/play/cupDragon", Add<CupDragon>(prefabs, "cupDragon").gameObject);
         foreach (string name in data.fruitList)

@@ -748,7 +748,6 @@ public class Fruit : MonoBehaviour
             if(UserDataMgr.getInstance().shock == 0){
                 SDK.IOSShock1();
             }
-            LayerPlay.getInstance().subCoin += LayerPlay.getInstance().curCoin;
             // The tip shows the coin value before it is incremented. With curCoin at 3, the tip
             // reads "+3" and the next fruit is worth 4, so the increment must stay after this
             // line.

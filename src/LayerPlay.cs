@@ -62,17 +62,6 @@ public class LayerPlay : MonoBehaviour
     void Awake()
     {
         _instance = this;
-        // The scene's own children win over auto-filled ones.
-        Transform t = transform.Find("playNode");
-        if (t != null)
-        {
-            playNode = t;
-        }
-        t = transform.Find("PanelResult");
-        if (t != null)
-        {
-            panelResult = t;
-        }
         knifePos = knife.localPosition;
         UserDataMgr.getInstance().CurFruitCountEvent += refreshProgress;
     }

@@ -226,9 +226,10 @@ public class PanelResult : MonoBehaviour {
             t.Find("mask/juice").GetComponent<Image>().overrideSprite = LayerPlay.getInstance().cupSprList[UserDataMgr.getInstance().elseJuiceList[i]];
             t.Find("mask/juice").GetComponent<Image>().SetNativeSize();
             t.Find("mask/juice").localScale = new Vector3(0.7f, 0.7f, 0.7f);
-            // Marks the slot filled on this level. Level 5 gives (5+3)%4 = 0, the first slot, and
-            // level 8 gives 3, the last.
-            if ((UserDataMgr.getInstance().curLevel + 3) % 4 == i)
+            // Marks the slot filled on this level. init(3) has already raised curLevel, so the level
+            // won is curLevel - 1 and its slot (curLevel - 2) % 4: winning level 5 (curLevel 6)
+            // gives (6+2)%4 = 0, the first slot, and level 8 gives 3, the last.
+            if ((UserDataMgr.getInstance().curLevel + 2) % 4 == i)
             {
                 AudioSourceManager.getInstance().PlayAudio("ev_new_coctail_tile");
                 t.Find("mask").gameObject.SetActive(true);

@@ -128,7 +128,6 @@ public class SignReward : MonoBehaviour
             case (int)EnumItemType.Coin:
                 AudioSourceManager.getInstance().PlayAudio("ev_fortune_reward_coins", 1, false);
                 print("获得金币x" + count);
-                UserDataMgr.getInstance().addCoin(count);
                 PanelCoin.getInstance().showTip("金币x" + count);
                 PanelCoin.getInstance().play(1, count, img_coin.position);
                 this.Invoke("back", 1.5f);
@@ -137,7 +136,6 @@ public class SignReward : MonoBehaviour
             case (int)EnumItemType.Diamond:
                 AudioSourceManager.getInstance().PlayAudio("ev_fortune_reward_gems", 1, false);
                 print("获得钻石x" + count);
-                UserDataMgr.getInstance().addDiamond(count);
                 PanelCoin.getInstance().showTip("钻石x" + count);
                 PanelCoin.getInstance().play(2, count, img_coin.position);
                 this.Invoke("back", 1.2f);
@@ -159,7 +157,6 @@ public class SignReward : MonoBehaviour
             case 5:
                 AudioSourceManager.getInstance().PlayAudio("ev_fortune_reward_coins", 1, false);
                 print("获得+2000g");
-                UserDataMgr.getInstance().addCoin(2000);
                 PanelCoin.getInstance().showTip("金币x" + 2000);
                 PanelCoin.getInstance().play(1, 2000, img_coin.position);
                 // Instead of closing, the panel moves on to show the permanent knife, which needs

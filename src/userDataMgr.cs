@@ -886,6 +886,14 @@ public class UserDataMgr : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
+        // Every rewardTimeInterval seconds the idle pool grows by rewardBaseCountOutLine coins.
+        timer -= Time.deltaTime;
+        if (timer <= 0)
+        {
+            timer = GlobalConst.rewardTimeInterval;
+            sumCoin += GlobalConst.rewardBaseCountOutLine;
+            RewardEvent();
+        }
     }
 
 
@@ -1154,10 +1162,10 @@ public class UserDataMgr : MonoBehaviour
 
     public int getWeaponIdByName(string name)
     {
-        // Page and index are each read from a single character after "weapon". For example,
-        // "weapon2_5" gives 16 * 2 + 5 = 37. Only indexes 0-9 are read whole.
+        // The page is the character after "weapon" and the index all that follows "_". For
+        // example, "weapon2_5" gives 16 * 2 + 5 = 37 and "weapon0_12" gives 12.
         var page = int.Parse(name.Substring(6, 1));
-        var index = int.Parse(name.Substring(8, 1));
+        var index = int.Parse(name.Substring(8));
         var id = 16 * page + index;
         return id;
     }
