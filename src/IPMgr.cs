@@ -17,26 +17,19 @@ public class IPMgr
     public static string GetIP(ADDRESSFAM Addfam)
     {
         AddressFamily family = Addfam == ADDRESSFAM.IPv4 ? AddressFamily.InterNetwork : AddressFamily.InterNetworkV6;
-        try
+        foreach (NetworkInterface item in NetworkInterface.GetAllNetworkInterfaces())
         {
-            foreach (NetworkInterface item in NetworkInterface.GetAllNetworkInterfaces())
+            if (item.NetworkInterfaceType == NetworkInterfaceType.Loopback || item.OperationalStatus != OperationalStatus.Up)
             {
-                if (item.NetworkInterfaceType == NetworkInterfaceType.Loopback || item.OperationalStatus != OperationalStatus.Up)
+                continue;
+            }
+            foreach (UnicastIPAddressInformation ip in item.GetIPProperties().UnicastAddresses)
+            {
+                if (ip.Address.AddressFamily == family)
                 {
-                    continue;
-                }
-                foreach (UnicastIPAddressInformation ip in item.GetIPProperties().UnicastAddresses)
-                {
-                    if (ip.Address.AddressFamily == family)
-                    {
-                        return ip.Address.ToString();
-                    }
+                    return ip.Address.ToString();
                 }
             }
-        }
-        catch (NetworkInformationException)
-        {
-            // Interface list unavailable: use the loopback address below.
         }
 
         return Addfam == ADDRESSFAM.IPv4 ? IPAddress.Loopback.ToString() : IPAddress.IPv6Loopback.ToString();
