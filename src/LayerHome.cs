@@ -279,9 +279,9 @@ public class LayerHome : MonoBehaviour
         }
 
         string curTryWeaponName = UserDataMgr.getInstance().curTryWeaponName;
-        // An empty try-weapon name means no trial is active, so the equipped weapon is shown.
+        // An empty try-weapon name, or a trial with no uses left, shows the equipped weapon.
         // Otherwise the trial weapon is shown.
-        if(curTryWeaponName == "")
+        if(curTryWeaponName == "" || UserDataMgr.getInstance().tryWeaponDic[curTryWeaponName] <= 0)
         {
             int idd = UserDataMgr.getInstance().getWeaponIdByName(UserDataMgr.getInstance().curWeaponName);
 

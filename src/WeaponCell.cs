@@ -76,9 +76,9 @@ public class WeaponCell : MonoBehaviour
     {
         
         refreshOwn();
-        // While curTryWeaponName is empty, the owned selection decides the highlight; otherwise
-        // the trial weapon decides it, and only while it has trials left.
-        if (UserDataMgr.getInstance().curTryWeaponName == "")
+        // While curTryWeaponName is empty or its trials are used up, the owned selection decides
+        // the highlight; otherwise the trial weapon decides it.
+        if (UserDataMgr.getInstance().curTryWeaponName == "" || UserDataMgr.getInstance().tryWeaponDic[UserDataMgr.getInstance().curTryWeaponName] <= 0)
         {
             if(UserDataMgr.getInstance().curWeaponName == gameObject.name)
             {
