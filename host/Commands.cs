@@ -47,6 +47,7 @@ public static class Commands
         if (go == null) Console.WriteLine("no active object at " + path);
         else StubEngine.Call(() => action(go));
         StubEngine.RunPosted();
+        StubEngine.StartPass();
     }
 
     /// <summary>A swipe: begin drag, move the scroll position by dx, end drag.</summary>

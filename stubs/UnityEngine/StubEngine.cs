@@ -78,7 +78,8 @@ namespace UnityEngine
             while (context.queue.TryDequeue(out var item)) Call(() => item.Item1(item.Item2));
         }
 
-        static void StartPass()
+        /// <summary>Starts the scripts that became active since the last frame, as Unity does before any later input.</summary>
+        public static void StartPass()
         {
             List<MonoBehaviour> pending;
             while ((pending = behaviours.Where(b => b.live && !b.started && !b.destroyed).ToList()).Count > 0)
