@@ -150,7 +150,10 @@ public class SignReward : MonoBehaviour
             case 4:
                 AudioSourceManager.getInstance().PlayAudio("ev_fortune_reward_weapon", 1, false);
                 print("获得飞刀+");
-                UserDataMgr.getInstance().getWeaponByName(weaponType, weaponName);
+                // The knife is a gift: page 3 is getWeaponByName's free path (weaponType would buy it
+                // at its page's price), and initWeapon then recounts the knife's own page.
+                UserDataMgr.getInstance().getWeaponByName(3, weaponName);
+                UserDataMgr.getInstance().initWeapon();
                 PanelCoin.getInstance().showTip("飞刀" + "x" + 1);
                 this.Invoke("back", 0.2f);
                 break;
