@@ -132,7 +132,8 @@ public static class Scene
         for (int i = 1; i <= 4; i++) Child(Child(Child(result.juiceNode, "juice" + i), "mask"), "juice", typeof(Image));
         result.rankTip = Child(result, "rankTip").transform;
         result.desc = Add<Text>(result.rankTip, "desc");
-        BuildRank(result.item = Add<RankItem>(result.rankTip, "item"));
+        // Beside the tip, not in it: init(3) refreshes the badge while the tip is still hidden.
+        BuildRank(result.item = Add<RankItem>(result, "item"));
 
         Lucky lucky = Add<Lucky>(result, "lucky");
         result.lucky = lucky.transform;
