@@ -63,6 +63,7 @@ public class LayerPlay : MonoBehaviour
     {
         _instance = this;
         knifePos = knife.localPosition;
+        hitTip.gameObject.SetActive(false);
         UserDataMgr.getInstance().CurFruitCountEvent += refreshProgress;
     }
 
