@@ -36,7 +36,6 @@ namespace DG.Tweening
         {
             if (!playing || killed) return;
             elapsed += dt;
-            if (elapsed < 0f) return;
             while (duration > 0f && elapsed >= duration && (loops == -1 || completedLoops + 1 < loops))
             {
                 Goto(completedLoops, 1f);
@@ -153,18 +152,7 @@ namespace DG.Tweening
             }
         }
 
-        public static int Kill(object target, bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in tweens.Where(t => t.target == (object)target).ToList())
-            {
-                t.killed = true;
-                n++;
-            }
-            return n;
-        }
 
-        public static void KillAll() => tweens.ForEach(t => t.killed = true);
 
         internal static void Clear()
         {
@@ -198,11 +186,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            t.elapsed = -delay;
-            return t;
-        }
     }
 
     public static class TweenExtensions
@@ -228,7 +211,6 @@ namespace DG.Tweening
 
         public static void Kill(this Tween t, bool complete = false) => t.killed = true;
         public static bool IsPlaying(this Tween t) => t.playing && !t.killed;
-        public static bool IsActive(this Tween t) => !t.killed;
     }
 
     public static class ShortcutExtensions
@@ -242,14 +224,10 @@ namespace DG.Tweening
         public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false) =>
             Make(t, duration, () => t.localPosition, v => t.localPosition = v, s => endValue);
 
-        public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false) =>
-            Make(t, duration, () => t.localPosition, v => t.localPosition = v, s => new Vector3(endValue, s.y, s.z));
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false) =>
             Make(t, duration, () => t.localPosition, v => t.localPosition = v, s => new Vector3(s.x, endValue, s.z));
 
-        public static Tweener DOMoveY(this Transform t, float endValue, float duration, bool snapping = false) =>
-            Make(t, duration, () => t.position, v => t.position = v, s => new Vector3(s.x, endValue, s.z));
 
         public static Tweener DOBlendableMoveBy(this Transform t, Vector3 byValue, float duration, bool snapping = false) =>
             Make(t, duration, () => t.position, v => t.position = v, s => s + byValue, true);
@@ -278,11 +256,6 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic g, float endValue, float duration) =>
             Make(g, duration, () => new Vector3(g.color.a, 0), v => g.color = new Color(g.color.r, g.color.g, g.color.b, v.x), s => new Vector3(endValue, 0));
 
-        public static Tweener DOColor(this Graphic g, Color endValue, float duration) =>
-            Make(g, duration, () => new Vector3(0, 0), v => g.color = Lerp(g.color, endValue, v.x), s => new Vector3(1, 0));
-
-        static Color Lerp(Color a, Color b, float t) =>
-            new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 
         /// <summary>Moves the body's object through the points at an even speed along the polyline.</summary>
         public static Tweener DOPath(this Rigidbody body, Vector3[] path, float duration, PathType pathType = PathType.Linear,

@@ -40,14 +40,12 @@ namespace DragonBones
         float startTime;
         float length = -1f;
 
-        public string lastAnimationName { get; private set; }
         public bool isPlaying => length != -1f && !isCompleted;
         public bool isCompleted => length > 0f && Time.time - startTime >= length - 1e-4f;
 
         /// <summary>playTimes 0 or less plays forever.</summary>
         public AnimationState Play(string animationName = null, int playTimes = -1)
         {
-            lastAnimationName = animationName;
             startTime = Time.time;
             length = playTimes > 0 ? playTimes * SecondsPerPlay : float.PositiveInfinity;
             return new AnimationState { name = animationName };

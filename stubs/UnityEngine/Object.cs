@@ -57,17 +57,7 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        {
-            T copy = Instantiate(original, parent);
-            Transform t = copy is Component c ? c.transform : ((GameObject)(Object)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            StubEngine.AllObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
     }
 
     public sealed class GameObject : Object
@@ -84,16 +74,11 @@ namespace UnityEngine
             StubEngine.Register(this);
         }
 
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (Type t in types) AddComponent(t);
-        }
 
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public string tag { get; set; } = "Untagged";
 
         public void SetActive(bool value)
         {
@@ -203,7 +188,7 @@ namespace UnityEngine
 
         static GameObject CloneNode(GameObject src, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
-            var dst = new GameObject(src.name) { _activeSelf = src._activeSelf, tag = src.tag };
+            var dst = new GameObject(src.name) { _activeSelf = src._activeSelf };
             map[src] = dst;
             Transform st = src.transform, dt = dst.transform;
             map[st] = dt;
@@ -269,7 +254,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject?.transform;
         public override string name { get => gameObject?.name; set => gameObject.name = value; }
-        public string tag => gameObject.tag;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
@@ -296,7 +280,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => enabledField && gameObject != null && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -316,9 +299,6 @@ namespace UnityEngine
             StubEngine.Schedule(time, this, () => m.Invoke(this, null), methodName);
         }
 
-        public void CancelInvoke() => StubEngine.CancelInvokes(this, null);
-        public void CancelInvoke(string methodName) => StubEngine.CancelInvokes(this, methodName);
-        public bool IsInvoking(string methodName) => StubEngine.IsInvoking(this, methodName);
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -103,11 +103,7 @@ namespace UnityEngine
         internal static void Schedule(float delay, MonoBehaviour owner, Action action, string name = null) =>
             timers.Add(new Timer { due = Time.time + Math.Max(delay, 0f), owner = owner, action = action, name = name });
 
-        internal static void CancelInvokes(MonoBehaviour owner, string name) =>
-            timers.RemoveAll(t => t.owner == (object)owner && (name == null || t.name == name));
 
-        internal static bool IsInvoking(MonoBehaviour owner, string name) =>
-            timers.Any(t => t.owner == (object)owner && t.name == name);
 
         internal static void Register(GameObject go) => objects.Add(go);
         internal static void Unregister(GameObject go) => objects.Remove(go);

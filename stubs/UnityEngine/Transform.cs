@@ -23,14 +23,7 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
-        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
 
-        public void SetAsLastSibling()
-        {
-            if (parentField == null) return;
-            parentField.children.Remove(this);
-            parentField.children.Add(this);
-        }
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -130,8 +123,6 @@ namespace UnityEngine
             return new Vector3(Div(d.x, s.x), Div(d.y, s.y), d.z);
         }
 
-        public void Rotate(Vector3 euler) => localEuler += euler;
-        public void Translate(Vector3 v) => position += v;
 
         public new T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -187,7 +178,5 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-        public Vector2 anchoredPosition { get => localPosition; set => localPosition = value; }
     }
 }
