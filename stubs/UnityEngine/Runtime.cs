@@ -158,19 +158,15 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction<T0>(T0 arg0);
 
-
     public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void Invoke(T0 arg0) => listeners.ToArray().ForEach(l => l(arg0));
-    }
 
-    static class ArrayExtensions
-    {
-        public static void ForEach<T>(this T[] items, Action<T> action)
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+
+        public void Invoke(T0 arg0)
         {
-            foreach (T item in items) action(item);
+            foreach (UnityAction<T0> listener in listeners.ToArray()) listener(arg0);
         }
     }
 }
