@@ -22,6 +22,20 @@ public abstract class GameTest
 
     protected static void Wait(float seconds) => StubEngine.Run(seconds);
 
+    /// <summary>Waits for the sign-in panel of the first start and closes it.</summary>
+    protected static void CloseSignin()
+    {
+        Wait(1);
+        Tap("Canvas/LayerHome/PanelSignin", "onCloseClick");
+    }
+
+    /// <summary>From the first start to the first group of level 1.</summary>
+    protected static void StartLevel()
+    {
+        CloseSignin();
+        Tap("Canvas/LayerHome", "onPlayClick");
+    }
+
     protected static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
 
     protected static bool Shown(string path) => GameObject.Find(path) != null;

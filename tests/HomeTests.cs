@@ -23,12 +23,6 @@ public class HomeTests : GameTest
     static string[] Titles() => GameObject.Find(Home + "/PanelTask/sc/content").transform.Cast<Transform>()
         .Select(t => t.Find("text_title").GetComponent<UnityEngine.UI.Text>().text).ToArray();
 
-    static void CloseSignin()
-    {
-        Wait(1);
-        Tap(Signin, "onCloseClick");
-    }
-
     /// <summary>Seconds left that the no-ad count-down "mm:ss" shows.</summary>
     static int CountDown()
     {

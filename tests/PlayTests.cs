@@ -10,13 +10,6 @@ public class PlayTests : GameTest
     static LayerPlay Play => LayerPlay.getInstance();
     static Transform Rotator => GameObject.Find("fruitGroup").transform.Find("rotator");
 
-    static void StartLevel()
-    {
-        Wait(1);
-        Tap("Canvas/LayerHome/PanelSignin", "onCloseClick");
-        Tap("Canvas/LayerHome", "onPlayClick");
-    }
-
     /// <summary>The uncut fruit in the bottom slot, or null; also null when that slot would change during the throw.</summary>
     static Fruit BottomFruit(out bool steady)
     {
@@ -49,8 +42,7 @@ public class PlayTests : GameTest
     [Fact]
     public void StartShowsTheFirstGroupTurning()
     {
-        Wait(1);
-        Tap("Canvas/LayerHome/PanelSignin", "onCloseClick");
+        CloseSignin();
         Data.timer1 = 4f;       // the first group's band is 0 or 1: one turn in timer1 s
         Tap("Canvas/LayerHome", "onPlayClick");
         int[] row = Data.list[0];
@@ -187,8 +179,7 @@ public class PlayTests : GameTest
     [Fact]
     public void PlayingWithATrialWeaponUsesOneTry()
     {
-        Wait(1);
-        Tap("Canvas/LayerHome/PanelSignin", "onCloseClick");
+        CloseSignin();
         Data.getRandomTryWeaponByName("weapon1_3", 1);
         Tap("Canvas/LayerHome", "onPlayClick");
         Assert.Equal(0, Data.tryWeaponDic["weapon1_3"]);
@@ -237,8 +228,7 @@ public class PlayTests : GameTest
     [InlineData(9, 0)]
     public void TheLastCupFillsTheLevelsSpecialJuiceSlot(int level, int slot)
     {
-        Wait(1);
-        Tap("Canvas/LayerHome/PanelSignin", "onCloseClick");
+        CloseSignin();
         while (Data.curLevel < level) Data.getNextLevelData();
         Tap("Canvas/LayerHome", "onPlayClick");
         for (int i = 0; i < 300 && (Play.playCount < Data.playCount || Play.fruitCount > 0); i++)

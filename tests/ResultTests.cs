@@ -13,13 +13,6 @@ public class ResultTests : GameTest
     static LayerPlay Play => LayerPlay.getInstance();
     static int Coins => int.Parse(Text("Canvas/PanelCoin/text_coin"));
 
-    static void StartPlay()
-    {
-        Wait(1);
-        Tap("Canvas/LayerHome/PanelSignin", "onCloseClick");
-        Tap("Canvas/LayerHome", "onPlayClick");
-    }
-
     /// <summary>Plays the level as a player: throws whenever a fruit is at the bottom of the circle.</summary>
     static void WinByTaps()
     {
@@ -53,7 +46,7 @@ public class ResultTests : GameTest
     [InlineData("onDoubleCoinClick", 2)]
     public void WinPaysTheShownCoinsOnceThenStartsTheNextLevel(string button, int times)
     {
-        StartPlay();
+        StartLevel();
         WinByTaps();
         int sub = Play.subCoin;
         Assert.True(sub > 0);
@@ -78,7 +71,7 @@ public class ResultTests : GameTest
     [Fact]
     public void JuiceSlotsShowTheSetsJuicesAndMarkTheOneJustWon()
     {
-        StartPlay();
+        StartLevel();
         for (int won = 1; won <= 4; won++)
         {
             WinByTaps();
@@ -101,7 +94,7 @@ public class ResultTests : GameTest
     [Fact]
     public void RankTipOpensAtTheFirstRankStepAndGoesOnToTheCoins()
     {
-        StartPlay();
+        StartLevel();
         for (int level = 1; level <= 4; level++)
         {
             Win(50);
@@ -135,7 +128,7 @@ public class ResultTests : GameTest
     [InlineData(true)]
     public void EveryFourthLevelCollectingClearsTheJuicesAndOpensTheWheel(bool skip)
     {
-        StartPlay();
+        StartLevel();
         for (int won = 1; won <= 4; won++)
         {
             WinByTaps();
@@ -183,7 +176,7 @@ public class ResultTests : GameTest
     [InlineData("onCloseClick")]
     public void LossPaysOrReplaysOrGoesHome(string button)
     {
-        StartPlay();
+        StartLevel();
         Play.subCoin = 77;
         Play.panelResult.gameObject.SetActive(true);
         Play.panelResult.GetComponent<PanelResult>().init(1);
@@ -208,7 +201,7 @@ public class ResultTests : GameTest
     [InlineData(40, 7, "恭喜达成秩序白银I", 10)]
     public void RankTipShowsOnlyWhenProgressCrossesIntoANewGrade(int level, int showed, string tip, int showedAfter)
     {
-        StartPlay();
+        StartLevel();
         Data.curLevel = level;
         Data.showedCount = showed;
         Win(10);
@@ -235,7 +228,7 @@ public class ResultTests : GameTest
     [InlineData(99, true)]
     public void WheelPrizeFollowsTheWeightsAndTheWheelStopsOnIt(int roll, bool allOwned)
     {
-        StartPlay();
+        StartLevel();
         if (allOwned) for (int i = 0; i < 16; i++) Data.ownedWeaponDic["weapon3_" + i] = 1;
         Data.curLevel = 8;
         Win(10);
@@ -277,7 +270,7 @@ public class ResultTests : GameTest
     [InlineData(5, false, "onCoinClick", false)]
     public void JuicesResetAndTheWheelOpensOnlyAfterWinningEveryFourthLevel(int level, bool win, string button, bool reset)
     {
-        StartPlay();
+        StartLevel();
         Data.curLevel = level;
         for (int i = 0; i < 4; i++) Data.elseJuiceList[i] = i + 1;
         Play.subCoin = 10;

@@ -9,8 +9,7 @@ public class WeaponTests : GameTest
 
     public WeaponTests()
     {
-        Wait(1);
-        Tap(Home + "/PanelSignin", "onCloseClick");
+        CloseSignin();
     }
 
     static LayerWeapon Shop => Data.layerWeapon.GetComponent<LayerWeapon>();
