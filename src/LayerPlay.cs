@@ -77,7 +77,6 @@ public class LayerPlay : MonoBehaviour
     /// </summary>
     public void RePlay()
     {
-        clearGroup();
         subCoin = 0;
         playCount = 0;
         count = 0;
@@ -110,7 +109,7 @@ public class LayerPlay : MonoBehaviour
         }
         img_knife.sprite = Resources.Load("ui/weapon/" + weaponName, typeof(Sprite)) as Sprite;
 
-        refreshJuicer();
+        // loadNext clears the old group and refreshes the juicer.
         loadNext();
     }
 
