@@ -13,6 +13,7 @@ public abstract class GameTest
         GlobalConst.gameType = GameType.release;
         SDK.rewardedVideoReady = true;
         UnityEngine.Random.InitState(7);
+        PlayerPrefs.DeleteAll();    // a fresh install
         Scene.Build();
     }
 

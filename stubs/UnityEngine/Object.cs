@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's object model: Object, GameObject, Component, Behaviour,
 // MonoBehaviour. Hierarchy, activation with Awake/OnEnable/OnDisable, Instantiate (deep copy,
-// fields re-pointed into the copy), Destroy (a destroyed object equals null), SendMessage, Invoke.
+// fields re-pointed into the copy), Destroy (a destroyed object equals null, and a destroyed
+// component's gameObject throws MissingReferenceException), SendMessage, Invoke.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,7 +79,7 @@ namespace UnityEngine
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
-        public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => _activeSelf && (transform.parent == null || transform.parent.go.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -89,7 +90,7 @@ namespace UnityEngine
 
         internal void Attach(Component c)
         {
-            c.gameObject = this;
+            c.go = this;
             components.Add(c);
         }
 
@@ -173,7 +174,7 @@ namespace UnityEngine
                 c.destroyed = true;
                 if (c is MonoBehaviour mb) StubEngine.Retire(mb);
             }
-            foreach (Transform child in transform.children.ToList()) child.gameObject.MarkDestroyed();
+            foreach (Transform child in transform.children.ToList()) child.go.MarkDestroyed();
         }
 
         internal static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
@@ -251,9 +252,12 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        public GameObject gameObject { get; internal set; }
+        internal GameObject go;
+
+        /// <summary>As in Unity, a destroyed component no longer reaches its object.</summary>
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.") : go;
         public Transform transform => gameObject?.transform;
-        public override string name { get => gameObject?.name; set => gameObject.name = value; }
+        public override string name { get => go?.name; set => go.name = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
@@ -299,6 +303,11 @@ namespace UnityEngine
             StubEngine.Schedule(time, this, () => m.Invoke(this, null), methodName);
         }
 
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

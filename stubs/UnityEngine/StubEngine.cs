@@ -18,7 +18,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Timer> timers = new List<Timer>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-        static readonly FrameContext context = new FrameContext();
+        static FrameContext context = new FrameContext();
 
         /// <summary>Exceptions that a message, Invoke or tap raised; Unity logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -31,7 +31,7 @@ namespace UnityEngine
             public Action action;
         }
 
-        /// <summary>Drops the whole scene and all pending work, and installs the frame loop's context.</summary>
+        /// <summary>Drops the whole scene and all pending work (PlayerPrefs, the device's storage, stay), and installs the frame loop's context.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects)
@@ -44,8 +44,7 @@ namespace UnityEngine
             behaviours.Clear();
             timers.Clear();
             Errors.Clear();
-            while (context.queue.TryDequeue(out _)) { }
-            PlayerPrefs.DeleteAll();
+            context = new FrameContext();
             Resources.Clear();
             Time.time = 0f;
             Time.frameCount = 0;
@@ -146,7 +145,7 @@ namespace UnityEngine
                     Send(mb, "OnDisable");
                 }
             }
-            foreach (Transform child in root.transform.children.ToList()) Reconcile(child.gameObject);
+            foreach (Transform child in root.transform.children.ToList()) Reconcile(child.go);
         }
 
         static void Send(MonoBehaviour mb, string message)

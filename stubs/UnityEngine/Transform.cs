@@ -39,7 +39,7 @@ namespace UnityEngine
                 Vector3 ps = parentField == null ? Vector3.one : parentField.lossyScale;
                 localScl = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
-            StubEngine.Reconcile(gameObject);
+            StubEngine.Reconcile(go);
         }
 
         internal void SetParentRaw(Transform p)
@@ -126,8 +126,8 @@ namespace UnityEngine
 
         public new T GetComponentInChildren<T>(bool includeInactive)
         {
-            if (!includeInactive && !gameObject.activeInHierarchy) return default;
-            T own = gameObject.GetComponent<T>();
+            if (!includeInactive && !go.activeInHierarchy) return default;
+            T own = go.GetComponent<T>();
             if (own != null) return own;
             foreach (Transform c in children)
             {
@@ -146,8 +146,8 @@ namespace UnityEngine
 
         void Collect<T>(List<T> list, bool includeInactive)
         {
-            if (!includeInactive && !gameObject.activeInHierarchy) return;
-            list.AddRange(gameObject.GetComponents<T>());
+            if (!includeInactive && !go.activeInHierarchy) return;
+            list.AddRange(go.GetComponents<T>());
             foreach (Transform c in children) c.Collect(list, includeInactive);
         }
 
@@ -155,7 +155,7 @@ namespace UnityEngine
         {
             for (Transform t = this; t != null; t = t.parentField)
             {
-                T found = t.gameObject.GetComponent<T>();
+                T found = t.go.GetComponent<T>();
                 if (found != null) return found;
             }
             return default;
