@@ -109,11 +109,11 @@ public class CutFruit : MonoBehaviour
         // A new frame every 0.04s, about 25 frames per second.
         if (curTime > perTime)
         {
-            // Past the last frame the index is clamped: a non-looping animation stops there, and a
-            // looping one keeps redrawing the last frame.
+            // Past the last frame a non-looping animation stops on it, and a looping one starts
+            // again from the first frame.
             if (spriteId > spriteList.Length - 1)
             {
-                spriteId = spriteList.Length - 1;
+                spriteId = isLoop ? 0 : spriteList.Length - 1;
 
                 if (!isLoop)
                 {

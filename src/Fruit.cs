@@ -14,6 +14,10 @@ public class Fruit : MonoBehaviour
     public Image iconImg;
 
     public Sequence seq;
+    /// <summary>
+    /// The slot-5 wobble that init starts for layout flag 3, so that a later init can stop it.
+    /// </summary>
+    Tween wobble;
     Tweener tweener;
     public int indexF;
     public int indexA;
@@ -59,12 +63,16 @@ public class Fruit : MonoBehaviour
         icon = gameObject;
         indexA = index;
         getArrayId(dataArray, id, index);
+        // A fruit initialised again first stops the wobble (or its opening turn) of its last init.
+        if (wobble != null) {
+            wobble.Kill();
+        }
         // When dataArray[2] is 3, the fruit in slot 5 gets its own endless wobble. This is
         // separate from the paused seq built in Start.
         if (dataArray[2] == 3 && index == 5) {
             // A 0.4 s turn to -60 degrees runs first. The looping wobble is only created when that
             // turn completes.
-            iconNode.transform.DOLocalRotate(new Vector3(0, 0, -60f),.4f, RotateMode.FastBeyond360).SetEase(Ease.Linear).OnComplete(()=>{
+            wobble = iconNode.transform.DOLocalRotate(new Vector3(0, 0, -60f),.4f, RotateMode.FastBeyond360).SetEase(Ease.Linear).OnComplete(()=>{
                 Sequence coinSequence = DOTween.Sequence();
                 coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, 120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
                 coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
@@ -72,9 +80,9 @@ public class Fruit : MonoBehaviour
                 coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
                 coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -360), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
                 // The loop count of -1 repeats forever, and Yoyo plays every other pass in
-                // reverse. Nothing here keeps a reference to this sequence, so it runs until
-                // DOTween kills tweens on this transform.
+                // reverse. wobble keeps it, so the next init can kill it.
                 coinSequence.SetLoops(-1, LoopType.Yoyo);
+                wobble = coinSequence;
             });
         }
 

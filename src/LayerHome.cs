@@ -500,6 +500,7 @@ public class LayerHome : MonoBehaviour
     public void refreshClaimState()
     {
         UserDataMgr.getInstance().canClaimTask = false;
+        UserDataMgr.getInstance().canClaimCount = 0;
         for (int i = 0; i < ConfigDataMgr.getInstance().taskList.Length; i++)
         {
             int idd = i;

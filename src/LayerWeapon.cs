@@ -102,11 +102,14 @@ public class LayerWeapon : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        // Reopening the panel drops any half-played purchase state. A pending Invoke of playRandom
-        // is not cancelled here.
-        count1 = 0;
-        targetName = "";
-        canClick = true;
+        // Reopening the panel drops any stuck purchase state. A spin still running (its target
+        // already drawn) keeps its state, and it sets canClick back itself when it ends.
+        if (targetName == "" && targetName2 == "")
+        {
+            count1 = 0;
+            targetName = "";
+            canClick = true;
+        }
         refreshBuyInfo();
     }
     /// <summary>

@@ -44,14 +44,18 @@ public class Lucky : MonoBehaviour
     void openLight()
     {
         lightIndex++;
-        pointTweener.Play();
         // The modulo wraps the chase around the 16 lights.
         lightSpr[lightIndex % 16].GetComponent<CanvasGroup>().DOFade(1,0.1f).SetLoops(2, LoopType.Yoyo);
-        // This rolls 36 to 48, and adCallBack uses it right after openLight to spin the wheel for
-        // time * 0.1 seconds (3.6 to 4.8 s).
-        time = Random.Range(36, 49);
-        // The pointer wobble stops half a second before the wheel does.
-        Invoke("stopPoint", time * 0.1f - 0.5f);
+        // Only a spin's first light (lightIndex 0) starts the pointer and rolls the spin time.
+        if (lightIndex == 0)
+        {
+            pointTweener.Play();
+            // This rolls 36 to 48, and adCallBack uses it right after openLight to spin the wheel
+            // for time * 0.1 seconds (3.6 to 4.8 s).
+            time = Random.Range(36, 49);
+            // The pointer wobble stops half a second before the wheel does.
+            Invoke("stopPoint", time * 0.1f - 0.5f);
+        }
         // The lights keep chasing every 0.05 s until the counter passes twice the spin time. After
         // that the counter resets to -1 for the next spin.
         if (lightIndex < time*2)

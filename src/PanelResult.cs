@@ -174,6 +174,7 @@ public class PanelResult : MonoBehaviour {
             if (UserDataMgr.getInstance().curLevel >= 5)
             {
                 UserDataMgr.getInstance().Timer8 = 0;
+                UserDataMgr.getInstance().saveTimer8();
             }
         }
         AudioSourceManager.getInstance().PlayAudio("ev_lose");

@@ -20,7 +20,7 @@ public class RankItem : MonoBehaviour{
     private string rankName;
     private int reward;
     public int starCount = 1;
-    private int[] rewardList=new int[]{0,20,50,80,100,120,150};
+    private int[] rewardList=new int[]{0,20,50,80,100,120,150,200};
     public void Awake(){
       
     }
@@ -37,9 +37,9 @@ public class RankItem : MonoBehaviour{
         TaskGroupData taskGroup = ConfigDataMgr.getInstance().taskList[12];
         // Scans every threshold and keeps the last one reached, so id ends as the highest index
         // whose count the player's progress meets. If none is met, id stays -1.
-        for (int i = 0; i < 88; i++){
-            // Progress and thresholds both come from slot 12. The thresholds must have at least 88
-            // entries, or the indexing fails.
+        for (int i = 0; i < taskGroup.group.Count; i++){
+            // Progress and thresholds both come from slot 12, so every tier up to the top one
+            // (id 112) can be reached.
             if (UserDataMgr.getInstance().taskCountList2[12] >= taskGroup.group[i].count){
                 id = i;
             }

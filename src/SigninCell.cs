@@ -186,8 +186,8 @@ public class SigninCell : MonoBehaviour
 
                    
 
-                    // Permanent knife tries tiers 0, 1 and 2 in that order. An empty or null name
-                    // gives 200 of type 2 instead. When every tier count is 0, no reward is set.
+                    // Permanent knife tries tiers 0, 1 and 2 in that order. An empty or null name,
+                    // or every tier count at 0, gives 200 of type 2 instead.
                     if (UserDataMgr.getInstance().count0 <= 0)
                     {
                         if (UserDataMgr.getInstance().count1 <= 0)
@@ -195,6 +195,7 @@ public class SigninCell : MonoBehaviour
                             if (UserDataMgr.getInstance().count2 <= 0)
                             {
                                 print("已获取初中高三级所有武器");
+                                reward.init(2, 200);
                             }
                             else
                             {
@@ -257,7 +258,7 @@ public class SigninCell : MonoBehaviour
                     reward.initWeapon(3, weaponName, data.count1);
                     break;
 
-                case 4:
+                case 5:
 
 
 
@@ -268,6 +269,7 @@ public class SigninCell : MonoBehaviour
                             if (UserDataMgr.getInstance().count2 <= 0)
                             {
                                 print("已获取初中高三级所有武器");
+                                reward.init(2, 200);
                             }
                             else
                             {

@@ -33,6 +33,12 @@ public class WeaponCell : MonoBehaviour
         UserDataMgr.getInstance().CurWeaponEvent += curWeapon;
     }
 
+    void OnDestroy()
+    {
+        // A destroyed cell leaves the event, so later weapon changes do not reach it.
+        UserDataMgr.getInstance().CurWeaponEvent -= curWeapon;
+    }
+
 
     public void refreshOwn()
     {

@@ -158,7 +158,9 @@ public class UserDataMgr : MonoBehaviour
 
     private void Start()
     {
-        PlayerPrefs.DeleteAll();
+        // Only a debug build starts from empty storage; a release keeps the saved progress.
+        if ((int)GlobalConst.gameType == 0)
+            PlayerPrefs.DeleteAll();
         initUser();
     }
 
@@ -241,7 +243,7 @@ public class UserDataMgr : MonoBehaviour
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 
-        jo = jc.GetStatic<AndroidJavaObject>("UnityPlayerActivity");
+        jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         string tmp = jo.Call<string>("getVersion");
 
     }
@@ -755,12 +757,12 @@ public class UserDataMgr : MonoBehaviour
 
     public void saveTryWeaponeData()
     {
-        PlayerPrefs.SetString("tryWeapon", JsonConvert.SerializeObject(ownedWeaponDic));
+        PlayerPrefs.SetString("tryWeapon", JsonConvert.SerializeObject(tryWeaponDic));
     }
 
     public void saveTryWeaponeData1()
     {
-        PlayerPrefs.SetString("tryWeapon", JsonConvert.SerializeObject(ownedWeaponDic));
+        PlayerPrefs.SetString("tryWeapon", JsonConvert.SerializeObject(tryWeaponDic));
         CurWeaponEvent();
     }
 
@@ -1034,15 +1036,16 @@ public class UserDataMgr : MonoBehaviour
 
     public void getRandomWeapon(int type, int cost)
     {
-        // The price is charged before a name is drawn. When coins fall short, nothing changes and
-        // no event fires.
-        if (coin >= cost)
+        // The name is drawn before the price is charged. When coins fall short, or the page has
+        // no unowned weapon left, nothing changes and no event fires.
+        var name = getRandomWeaponName(type);
+        if (coin >= cost && name != "")
             addCoin(-cost);
         else
             return;
 
-        var name = getRandomWeaponName(type);
         ownedWeaponDic[name] = 1;
+        refreshTask(0, 1);
         saveOwnedWeaponeData();
         setCurTryWeaponNull();
         curWeaponName = name;

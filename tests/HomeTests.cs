@@ -99,6 +99,39 @@ public class HomeTests : GameTest
         NoErrors();
     }
 
+    [Theory]
+    [InlineData(4, false)]      // a 10-try knife of tier 2, not the permanent one
+    [InlineData(5, true)]       // the permanent knife with tiers 0 to 2 all owned: 200 diamonds
+    public void SigninKnifeDaysOfTypeFourAndFive(int type, bool allOwned)
+    {
+        ConfigDataMgr.getInstance().signinRewardList[0].type1 = type;
+        try
+        {
+            if (allOwned)
+            {
+                foreach (string name in Data.ownedWeaponDic.Keys.Where(n => n[6] < '3').ToList()) Data.ownedWeaponDic[name] = 1;
+                Data.refreshList1();
+                Data.refreshList2();
+                Data.refreshList3();
+            }
+            Wait(1);
+            Tap(Signin, "onClaimClick");
+            Assert.Equal(allOwned ? "钻石x200" : "飞刀(试用)x10", Text(Card + "/text_count"));
+            Tap(Card, "onClaimClick");
+            Wait(3);
+            Assert.False(Shown(Signin));
+            Assert.Equal((0, allOwned ? 200 : 0), (Data.coin, Data.diamond));
+            if (!allOwned)
+            {
+                Assert.StartsWith("weapon2_", Data.curTryWeaponName);
+                Assert.Equal(10, Data.tryWeaponDic[Data.curTryWeaponName]);
+                Assert.Equal(1, Data.ownedWeaponCount);
+            }
+            NoErrors();
+        }
+        finally { ConfigDataMgr.getInstance().signinRewardList[0].type1 = 1; }
+    }
+
     [Fact]
     public void TasksListClaimableFirstAndClaimPaysTheStep()
     {
@@ -294,6 +327,8 @@ public class HomeTests : GameTest
     [InlineData(152, "尊贵铂金I", 3, 1)]
     [InlineData(252, "永恒钻石I", 4, 1)]
     [InlineData(352, "至尊星耀I", 4, 1)]
+    [InlineData(356, "至尊星耀I", 4, 2)]
+    [InlineData(452, "水果王者", 5, 0)]
     public void RankTiers(int passed, string name, int group, int stars)
     {
         CloseSignin();
@@ -301,7 +336,7 @@ public class HomeTests : GameTest
         Data.refreshTask(12, 0);
         Wait(1);
         Assert.Equal(name, Text(Home + "/rankDesc"));
-        for (int g = 1; g <= 4; g++)
+        for (int g = 1; g <= 5; g++)
             Assert.Equal(g == group, Shown(Home + "/item/starGroup" + g));
         for (int s = 1; group > 0 && s <= 5; s++)
             Assert.Equal(s <= stars, Shown(Home + "/item/starGroup" + group + "/star" + s));

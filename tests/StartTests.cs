@@ -25,4 +25,25 @@ public class StartTests : GameTest
         Assert.True(Shown("Canvas/LayerHome"));
         NoErrors();
     }
+
+    [Fact]
+    public void ARestartKeepsTheSavedProgress()
+    {
+        Wait(1);
+        Tap("Canvas/LayerHome/PanelSignin", "onClaimClick");
+        Tap("Canvas/LayerHome/PanelSignin/panel/reward", "onClaimClick");
+        Wait(3);
+        Data.getNextLevelData();
+        Data.getRandomTryWeaponByName("weapon1_3", 10);
+
+        Scene.Build();
+        Wait(1);
+        Assert.Equal((100, 2, 1), (Data.coin, Data.curLevel, Data.signinDayCount));
+        Assert.Equal("100", Text("Canvas/PanelCoin/text_coin"));
+        Assert.Equal("第2关", Text("Canvas/LayerHome/text_level"));
+        Assert.False(Shown("Canvas/LayerHome/PanelSignin"));
+        Assert.Equal((10, 0), (Data.tryWeaponDic["weapon1_3"], Data.tryWeaponDic["weapon0_0"]));
+        Assert.Equal(("weapon1_3", 1), (Data.curTryWeaponName, Data.ownedWeaponCount));
+        NoErrors();
+    }
 }

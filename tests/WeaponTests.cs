@@ -130,6 +130,45 @@ public class WeaponTests : GameTest
     }
 
     [Theory]
+    [InlineData("onGoldGetClick")]
+    [InlineData("onADGetClick")]
+    public void ClosingAndReopeningMidSpinLetsTheSpinFinishOnce(string button)
+    {
+        Data.addCoin(3000);
+        Open();
+        Tap(W, button);
+        Wait(0.5f);
+        Tap(W, "onHomeClick");
+        Open();
+        Tap(W, button);     // ignored while the spin runs
+        Wait(6);
+        Assert.True(Shop.canClick);
+        if (button == "onGoldGetClick") Assert.Equal((2, 1500), (Data.ownedWeaponCount, Data.coin));
+        else Assert.Equal(10, Data.tryWeaponDic[Tried(0)]);
+        NoErrors();
+    }
+
+    [Fact]
+    public void ADestroyedCellNoLongerFollowsTheWeapon()
+    {
+        Open();
+        Object.Destroy(GameObject.Find(Cell("weapon0_3")));
+        Data.setCurWeapon("weapon0_0");
+        NoErrors();
+    }
+
+    [Fact]
+    public void RandomWeaponOfAFullPageChargesNothing()
+    {
+        Own(0, Names(0, 1, 16));
+        Data.addCoin(1500);
+        Data.getRandomWeapon(0, 1500);
+        Assert.Equal((1500, "weapon0_15", 16), (Data.coin, Data.curWeaponName, Data.ownedWeaponCount));
+        Assert.False(Data.ownedWeaponDic.ContainsKey(""));
+        NoErrors();
+    }
+
+    [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public void TryGivesOneLockedWeaponTenTries(bool adReady)
