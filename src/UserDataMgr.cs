@@ -159,7 +159,7 @@ public class UserDataMgr : MonoBehaviour
     private void Start()
     {
         // Only a debug build starts from empty storage; a release keeps the saved progress.
-        if ((int)GlobalConst.gameType == 0)
+        if (GlobalConst.gameType == GameType.debug)
             PlayerPrefs.DeleteAll();
         initUser();
     }
@@ -372,9 +372,9 @@ public class UserDataMgr : MonoBehaviour
         // Slot 0 is always overwritten from ownedWeaponCount, so initWeapon must run before this
         // in initUser.
         taskCountList2[0] = ownedWeaponCount;
-        if ((int)GlobalConst.gameType == 0)
+        if (GlobalConst.gameType == GameType.debug)
         {
-            // Only when gameType is 0, the task-7 counter is forced high on every load.
+            // Only in a debug build, the task-7 counter is forced high on every load.
             taskCountList2[7] = 10000;
         }
         var str2 = PlayerPrefs.GetString("taskClaimList");
@@ -527,7 +527,7 @@ public class UserDataMgr : MonoBehaviour
             }
 
             //测试用
-            if ((int)GlobalConst.gameType == 0)
+            if (GlobalConst.gameType == GameType.debug)
                 tmpIdList[1] = LayerHome.getInstance().lvcount;
 
             // Layout ids come in blocks of four that cycle every 16 levels. For example, level 6
@@ -1078,7 +1078,7 @@ public class UserDataMgr : MonoBehaviour
         {
             case 0:
                 //测试 扣钱少
-                if ((int)GlobalConst.gameType == 0)
+                if (GlobalConst.gameType == GameType.debug)
                     needCount = 1;
                 else if (GlobalConst.gameType == GameType.release)
                     needCount = 1500;
@@ -1095,7 +1095,7 @@ public class UserDataMgr : MonoBehaviour
 
                 break;
             case 1:
-                if ((int)GlobalConst.gameType == 0)
+                if (GlobalConst.gameType == GameType.debug)
                     needCount = 1;
                 else if (GlobalConst.gameType == GameType.release)
                     needCount = 5000;
@@ -1111,7 +1111,7 @@ public class UserDataMgr : MonoBehaviour
 
                 break;
             case 2:
-                if ((int)GlobalConst.gameType == 0)
+                if (GlobalConst.gameType == GameType.debug)
                     needCount = 1;
                 else if (GlobalConst.gameType == GameType.release)
                     needCount = getDiaCost3();
