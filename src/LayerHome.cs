@@ -341,7 +341,7 @@ public class LayerHome : MonoBehaviour
     public void onSettingClick()
     {
         AndroidJavaClass jc = new AndroidJavaClass("com.zaltabex.fruitmaster.MainActivity");
-        AndroidJavaObject m_obj = jc.GetStatic<AndroidJavaObject>("m_instance");
+        jc.GetStatic<AndroidJavaObject>("m_instance");
 
         print("点击设置");
         AudioSourceManager.getInstance().PlayAudio("click", 1, false);
@@ -503,15 +503,14 @@ public class LayerHome : MonoBehaviour
         UserDataMgr.getInstance().canClaimCount = 0;
         for (int i = 0; i < ConfigDataMgr.getInstance().taskList.Length; i++)
         {
-            int idd = i;
-            int count = UserDataMgr.getInstance().taskCountList2[idd];
-            int claimIndex = UserDataMgr.getInstance().taskClaimIndexList2[idd];
+            int count = UserDataMgr.getInstance().taskCountList2[i];
+            int claimIndex = UserDataMgr.getInstance().taskClaimIndexList2[i];
             
             // Once a task's claim index passes its last group, every stage is claimed and the task
             // is skipped.
-            if (claimIndex < ConfigDataMgr.getInstance().taskList[idd].group.Count)
+            if (claimIndex < ConfigDataMgr.getInstance().taskList[i].group.Count)
             {
-                if (count >= ConfigDataMgr.getInstance().taskList[idd].group[claimIndex].count)
+                if (count >= ConfigDataMgr.getInstance().taskList[i].group[claimIndex].count)
                 {
                     UserDataMgr.getInstance().canClaimTask = true;
                     UserDataMgr.getInstance().canClaimCount++;

@@ -168,7 +168,7 @@ public class LayerPlay : MonoBehaviour
             slot.localPosition = new Vector3(radius * Mathf.Cos(angle), radius * Mathf.Sin(angle), 0);
             slot.localScale = Vector3.one;
 
-            GameObject obj = Instantiate(prefab) as GameObject;
+            GameObject obj = Instantiate(prefab);
             obj.transform.SetParent(slot);
             obj.transform.localPosition = Vector3.zero;
             Fruit fruit = obj.GetComponent<Fruit>();
@@ -334,7 +334,7 @@ public class LayerPlay : MonoBehaviour
                 UserDataMgr.getInstance().elseJuiceList[slot] = i;
                 UserDataMgr.getInstance().saveelseJuiceData();
             }
-            GameObject obj = Instantiate(Resources.Load("prefab/ui/play/cupDragon", typeof(GameObject)) as GameObject) as GameObject;
+            GameObject obj = Instantiate(Resources.Load("prefab/ui/play/cupDragon", typeof(GameObject)) as GameObject);
             obj.transform.SetParent(playNode);
             obj.transform.position = juicer.position;
             obj.GetComponent<CupDragon>().init(i);

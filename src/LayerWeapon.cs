@@ -381,8 +381,7 @@ public class LayerWeapon : MonoBehaviour
                     {
                         AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
                         print("金钱足够/");
-                        string resultName = UserDataMgr.getInstance().getRandomWeaponName(0);
-                        targetName = resultName;
+                        targetName = UserDataMgr.getInstance().getRandomWeaponName(0);
                         playRandom();
                         refreshBuyInfo();
                     }
@@ -418,8 +417,7 @@ public class LayerWeapon : MonoBehaviour
                     {
                         AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
                         print("金钱足够/");
-                        string resultName = UserDataMgr.getInstance().getRandomWeaponName(1);
-                        targetName = resultName;
+                        targetName = UserDataMgr.getInstance().getRandomWeaponName(1);
                         playRandom();
                         refreshBuyInfo();
                     }
@@ -454,9 +452,8 @@ public class LayerWeapon : MonoBehaviour
                     // Unlike the coin pages, no spend sound is played for diamonds.
                     if (UserDataMgr.getInstance().diamond >= cost)
                     {
-                        string resultName = UserDataMgr.getInstance().getRandomWeaponName(2);
-                        targetName = resultName;
-                        print(resultName);
+                        targetName = UserDataMgr.getInstance().getRandomWeaponName(2);
+                        print(targetName);
                         playRandom();
                         refreshBuyInfo();
                     }
@@ -497,8 +494,7 @@ public class LayerWeapon : MonoBehaviour
                 {
                     print("试用");
                     AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
-                    string resultName = UserDataMgr.getInstance().getRandomWeaponName(0);
-                    targetName2 = resultName;
+                    targetName2 = UserDataMgr.getInstance().getRandomWeaponName(0);
                     playTryRandom();
                     refreshBuyInfo();
                 }
@@ -513,8 +509,7 @@ public class LayerWeapon : MonoBehaviour
                 {
                     print("试用");
                     AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
-                    string resultName = UserDataMgr.getInstance().getRandomWeaponName(1);
-                    targetName2 = resultName;
+                    targetName2 = UserDataMgr.getInstance().getRandomWeaponName(1);
                     playTryRandom();
                     refreshBuyInfo();
                 }
@@ -529,8 +524,7 @@ public class LayerWeapon : MonoBehaviour
                 {
                     print("试用");
                     AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
-                    string resultName = UserDataMgr.getInstance().getRandomWeaponName(2);
-                    targetName2 = resultName;
+                    targetName2 = UserDataMgr.getInstance().getRandomWeaponName(2);
                     playTryRandom();
                     refreshBuyInfo();
                 }

@@ -73,7 +73,6 @@ public class Lucky : MonoBehaviour
     public void initWeapon()
     {
         running = false;
-        string weaponKey = "";
         ArrayList keys = new ArrayList();
         int count = 0;
         //获取未拥有的武器
@@ -89,13 +88,12 @@ public class Lucky : MonoBehaviour
         if (count > 0)//判断是否全部拥有
         {
             int weaponIndex = Random.Range(0, count);
-            weaponKey = (string)keys[weaponIndex];
+            weaponName = (string)keys[weaponIndex];
             //获得当前武器图片
             cell6.gameObject.SetActive(true);
             cell7.gameObject.SetActive(false);
-            weaponName = weaponKey;
             weapon.overrideSprite = Resources.Load("ui/weapon/" + weaponName, typeof(Sprite)) as Sprite;
-            weapon.GetComponent<Image>().SetNativeSize();
+            weapon.SetNativeSize();
             weapon.transform.localScale = new Vector3(0.3f, 0.3f, 0.3f);
         }
         else

@@ -67,7 +67,7 @@ public class PanelCoin : MonoBehaviour
     /// </summary>
     public void showTip1(string text, Transform t)
     {
-        GameObject go = Instantiate(text_tip1.gameObject) as GameObject;
+        GameObject go = Instantiate(text_tip1.gameObject);
         go.transform.SetParent(transform);
         go.SetActive(true);
         go.transform.position = t.position;
@@ -94,7 +94,7 @@ public class PanelCoin : MonoBehaviour
         int last = count - each * (n - 1);
         for (int i = 0; i < n; i++)
         {
-            GameObject obj = Instantiate(Resources.Load("prefab/ui/fly", typeof(GameObject)) as GameObject) as GameObject;
+            GameObject obj = Instantiate(Resources.Load("prefab/ui/fly", typeof(GameObject)) as GameObject);
             obj.transform.SetParent(transform);
             obj.transform.position = startPos;
             obj.GetComponent<Fly>().flyToPos(type, each, target, Random.Range(-0.3f, 0.3f), 0.5f, (i == n - 1) ? last : 0);

@@ -378,7 +378,7 @@ public class PanelResult : MonoBehaviour {
                     AudioSourceManager.getInstance().StopAudio(true);
                     // The interstitial must call onCoinCallBack itself when done; this branch pays
                     // nothing and does not set claimed.
-                    SDK.Show_InterVideo("inter_coin", UserDataMgr.getInstance().curLevel + 0);
+                    SDK.Show_InterVideo("inter_coin", UserDataMgr.getInstance().curLevel);
                 }
             }
             else

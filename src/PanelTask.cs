@@ -18,16 +18,16 @@ public class PanelTask : MonoBehaviour
     /// <summary>
     /// 达成的任务
     /// </summary>
-    System.Collections.ArrayList canClaimDataList;
+    ArrayList canClaimDataList;
 
     /// <summary>
     /// 未达成的任务
     /// </summary>
-    System.Collections.ArrayList cantClaimDataList;
+    ArrayList cantClaimDataList;
     /// <summary>
     /// 到底任务
     /// </summary>
-    System.Collections.ArrayList downDataList;
+    ArrayList downDataList;
 
 
     /// <summary>
@@ -57,9 +57,9 @@ public class PanelTask : MonoBehaviour
     private void sortData()
     {
 
-        this.canClaimDataList = new System.Collections.ArrayList();
-        this.cantClaimDataList = new System.Collections.ArrayList();
-        this.downDataList = new System.Collections.ArrayList();
+        this.canClaimDataList = new ArrayList();
+        this.cantClaimDataList = new ArrayList();
+        this.downDataList = new ArrayList();
         for (int i = 0; i < ConfigDataMgr.getInstance().taskList.Length; i++)
         {
             TaskGroupData data = ConfigDataMgr.getInstance().taskList[i];

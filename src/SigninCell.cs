@@ -49,12 +49,6 @@ public class SigninCell : MonoBehaviour
 
     public void InitCell(int index)
     {
-        int allCount = UserDataMgr.getInstance().signinRoundCount;
-
-        // num is computed but not used below.
-        int num = allCount % 2;
-
-
         // index is 1-based, so cell i reads signinRewardList[i - 1].
         data = ConfigDataMgr.getInstance().signinRewardList[index-1];
         text_title.text = data.day;

@@ -39,7 +39,7 @@ public class TaskCell : MonoBehaviour
             index = groupData.group.Count - 1; 
         }else
         {
-            index = (UserDataMgr.getInstance().taskClaimIndexList2[gindex]);
+            index = UserDataMgr.getInstance().taskClaimIndexList2[gindex];
         }
 
         this.data = ConfigDataMgr.getInstance().taskList[gindex].group[index];
@@ -80,7 +80,7 @@ public class TaskCell : MonoBehaviour
         
     
         //计算进度
-        slider.value = ((float)(UserDataMgr.getInstance().taskCountList2[groupData.id]) / (float)data.count);
+        slider.value = (float)UserDataMgr.getInstance().taskCountList2[groupData.id] / data.count;
         //刷新按钮
         refreshBtn();
     }

@@ -244,7 +244,7 @@ public class UserDataMgr : MonoBehaviour
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 
         jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        string tmp = jo.Call<string>("getVersion");
+        jo.Call<string>("getVersion");
 
     }
 
@@ -481,12 +481,10 @@ public class UserDataMgr : MonoBehaviour
         else
             groupCount = 5;
 
-        var typeCount = 0;
-
         // This is one extra fruit type every four levels, capped at the seven entries of
         // fruitList. Levels 1-4 give 3, level 9 gives (8 / 4) + 3 = 5, and level 17 or later gives
         // 7.
-        typeCount = (curLevel - 1) / 4 + 3;
+        var typeCount = (curLevel - 1) / 4 + 3;
 
         if (typeCount > 7) typeCount = 7;
         var lastId = 0;
@@ -842,9 +840,8 @@ public class UserDataMgr : MonoBehaviour
     public void getLastClaimRewardTime()
     {
         lastSaveRewardTime = PlayerPrefs.GetInt("lastSaveRewardTime");
-        var outLineHour = 0;
         // Whole hours only, by integer division, so 7199 seconds away counts as 1 hour.
-        outLineHour = (GlobalConst.GetCurTime() - lastSaveRewardTime) / 3600;
+        var outLineHour = (GlobalConst.GetCurTime() - lastSaveRewardTime) / 3600;
 
         // A stored time of 0 means nothing was ever claimed, so no offline hours are granted.
         // Without this, the whole clock value would count as time away.
@@ -1169,14 +1166,12 @@ public class UserDataMgr : MonoBehaviour
         // example, "weapon2_5" gives 16 * 2 + 5 = 37 and "weapon0_12" gives 12.
         var page = int.Parse(name.Substring(6, 1));
         var index = int.Parse(name.Substring(8));
-        var id = 16 * page + index;
-        return id;
+        return 16 * page + index;
     }
 
 
-    public void game_level(string type1)
+    public void game_level(string type)
     {
-        string type = type1;
         string ip = IPMgr.GetIP(ADDRESSFAM.IPv4);
         string groupid = "";
         string ranking = curLevel+"";

@@ -136,7 +136,7 @@ public class WeaponCell : MonoBehaviour
         // Two 0.1s yoyo loops grow and return in 0.2s; the 0.25s wait below then forces scale 1 in
         // case a tap interrupted the tween.
         transform.DOScale(new Vector3(1.1f,1.1f,1.1f), 0.1f).SetLoops(2,LoopType.Yoyo);
-        mask.GetComponent<CanvasGroup>().DOFade(0.6f, 0.05f).SetLoops(2,LoopType.Yoyo);
+        mask.DOFade(0.6f, 0.05f).SetLoops(2,LoopType.Yoyo);
        
         await Task.Delay(TimeSpan.FromSeconds(0.25f));
 
@@ -157,7 +157,7 @@ public class WeaponCell : MonoBehaviour
         }
         AudioSourceManager.getInstance().PlayAudio("ev_shop_unlock", 1, false);
         UserDataMgr.getInstance().setCurWeapon(gameObject.name);
-        img_select.gameObject.SetActive(true);
+        img_select.SetActive(true);
         // Ten 0.15s yoyo loops blink for 1.5s; an even loop count ends back at the starting alpha.
         img_select.GetComponent<CanvasGroup>().DOFade(0, 0.15f).SetLoops(10, LoopType.Yoyo);
     }
@@ -174,7 +174,7 @@ public class WeaponCell : MonoBehaviour
         }
         AudioSourceManager.getInstance().PlayAudio("ev_shop_unlock", 1, false);
         UserDataMgr.getInstance().setCurTryWeapon(gameObject.name);
-        img_select.gameObject.SetActive(true);
+        img_select.SetActive(true);
         img_select.GetComponent<CanvasGroup>().DOFade(0, 0.15f).SetLoops(10, LoopType.Yoyo);
     }
 }
