@@ -42,7 +42,7 @@ public class CutFruit : MonoBehaviour
         dragon.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, Random.Range(0, 361)));
         // The target is read once here; if it moves during the 0.55s flight, the fruit still heads
         // to the old spot.
-        Vector3 rate = LayerPlay.getInstance().target.position;
+        Vector3 targetPos = LayerPlay.getInstance().target.position;
 
 
         dragon.animation.Play("newAnimation", 1);
@@ -53,7 +53,7 @@ public class CutFruit : MonoBehaviour
         {
             // The offset is taken after the first move ends, so the relative move lands exactly on
             // the target from wherever the half stopped.
-            Vector3 move = new Vector3(rate.x - fruit1.position.x,rate.y - fruit1.position.y,rate.z - fruit1.position.z);
+            Vector3 move = new Vector3(targetPos.x - fruit1.position.x,targetPos.y - fruit1.position.y,targetPos.z - fruit1.position.z);
             fruit1.transform.DOBlendableMoveBy(move,0.2f).SetEase(Ease.Linear).OnComplete(() =>  {
 
                 fruit1.gameObject.SetActive(false);
@@ -85,7 +85,7 @@ public class CutFruit : MonoBehaviour
         fruit2.transform.DOLocalRotate(new Vector3(0,0,-160), 1f);
         fruit2.transform.DOLocalMove(new Vector3(150, -50, 0), 0.35f).SetEase(Ease.Linear).OnComplete(() =>
         {
-            Vector3 move = new Vector3(rate.x - fruit2.position.x,rate.y - fruit2.position.y,rate.z - fruit2.position.z);
+            Vector3 move = new Vector3(targetPos.x - fruit2.position.x,targetPos.y - fruit2.position.y,targetPos.z - fruit2.position.z);
             fruit2.transform.DOBlendableMoveBy(move,0.2f).SetEase(Ease.Linear).OnComplete(() =>  {
                 fruit2.gameObject.SetActive(false);
             });

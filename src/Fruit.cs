@@ -73,16 +73,16 @@ public class Fruit : MonoBehaviour
             // A 0.4 s turn to -60 degrees runs first. The looping wobble is only created when that
             // turn completes.
             wobble = iconNode.transform.DOLocalRotate(new Vector3(0, 0, -60f),.4f, RotateMode.FastBeyond360).SetEase(Ease.Linear).OnComplete(()=>{
-                Sequence coinSequence = DOTween.Sequence();
-                coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, 120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
-                coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
-                coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, 120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
-                coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
-                coinSequence.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -360), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
+                Sequence wobbleLoop = DOTween.Sequence();
+                wobbleLoop.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, 120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
+                wobbleLoop.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
+                wobbleLoop.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, 120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
+                wobbleLoop.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -120f), .8f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
+                wobbleLoop.Append(iconNode.transform.DOLocalRotate(new Vector3(0, 0, -360), 1f, RotateMode.FastBeyond360).SetEase(Ease.Linear));
                 // The loop count of -1 repeats forever, and Yoyo plays every other pass in
                 // reverse. wobble keeps it, so the next init can kill it.
-                coinSequence.SetLoops(-1, LoopType.Yoyo);
-                wobble = coinSequence;
+                wobbleLoop.SetLoops(-1, LoopType.Yoyo);
+                wobble = wobbleLoop;
             });
         }
 

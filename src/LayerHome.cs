@@ -283,11 +283,11 @@ public class LayerHome : MonoBehaviour
         // Otherwise the trial weapon is shown.
         if(curTryWeaponName == "" || UserDataMgr.getInstance().tryWeaponDic[curTryWeaponName] <= 0)
         {
-            int idd = UserDataMgr.getInstance().getWeaponIdByName(UserDataMgr.getInstance().curWeaponName);
+            int weaponId = UserDataMgr.getInstance().getWeaponIdByName(UserDataMgr.getInstance().curWeaponName);
 
             // Type 0 uses the bobbing image (img_weapon1) and type 1 the spinning image
             // (img_weapon2). Any other type leaves both images as they were.
-            int type = ConfigDataMgr.getInstance().weaponDataList[idd].type;
+            int type = ConfigDataMgr.getInstance().weaponDataList[weaponId].type;
             if(type == 0)
             {
                 img_weapon1.gameObject.SetActive(true);
@@ -309,8 +309,8 @@ public class LayerHome : MonoBehaviour
         }
         else
         {
-            int idd = UserDataMgr.getInstance().getWeaponIdByName(UserDataMgr.getInstance().curTryWeaponName);
-            int type = ConfigDataMgr.getInstance().weaponDataList[idd].type;
+            int weaponId = UserDataMgr.getInstance().getWeaponIdByName(UserDataMgr.getInstance().curTryWeaponName);
+            int type = ConfigDataMgr.getInstance().weaponDataList[weaponId].type;
             if(type == 0)
             {
                 img_weapon1.gameObject.SetActive(true);

@@ -57,12 +57,12 @@ public class LayerWeapon : MonoBehaviour
     /// Counts steps of the purchase spin animation. It is reset to 0 when a spin ends or the
     /// purchase fails.
     /// </summary>
-    private int count1;
+    private int spinStep;
     /// <summary>
     /// Counts steps of the trial spin animation, kept separate so the two spins do not share a
     /// counter.
     /// </summary>
-    private int count2;
+    private int trySpinStep;
     /// <summary>
     /// 目标值为空
     /// </summary>
@@ -70,7 +70,7 @@ public class LayerWeapon : MonoBehaviour
     /// <summary>
     /// Name picked for the trial reward. It stays set until the trial animation finishes.
     /// </summary>
-    private string targetName2 = "";
+    private string tryTargetName = "";
     /// <summary>
     /// 初始化加载
     /// </summary>
@@ -104,9 +104,9 @@ public class LayerWeapon : MonoBehaviour
     {
         // Reopening the panel drops any stuck purchase state. A spin still running (its target
         // already drawn) keeps its state, and it sets canClick back itself when it ends.
-        if (targetName == "" && targetName2 == "")
+        if (targetName == "" && tryTargetName == "")
         {
-            count1 = 0;
+            spinStep = 0;
             targetName = "";
             canClick = true;
         }
@@ -118,11 +118,11 @@ public class LayerWeapon : MonoBehaviour
     void refreshGroup1()
     {
         // Find returns null if no "group1" child exists, and the next line then throws.
-        Transform txt = content.Find("group1").transform;
+        Transform group = content.Find("group1").transform;
         for (int i = 0; i < 16; i++)
         {
             GameObject go = GameObject.Instantiate(cellPrefab);
-            go.transform.SetParent(txt);
+            go.transform.SetParent(group);
             // The name format "weapon0_i" must match the names returned by getRandomWeaponName(0),
             // because those names are used as dictionary keys.
             go.name = "weapon0_" + i;
@@ -136,11 +136,11 @@ public class LayerWeapon : MonoBehaviour
     /// </summary>
     void refreshGroup2()
     {
-        Transform txt = content.Find("group2").transform;
+        Transform group = content.Find("group2").transform;
         for (int i = 0; i < 16; i++)
         {
             GameObject go = GameObject.Instantiate(cellPrefab);
-            go.transform.SetParent(txt);
+            go.transform.SetParent(group);
             go.name = "weapon1_" + i;
             weaponNodeDic2.Add(go.name, go);
         }
@@ -151,11 +151,11 @@ public class LayerWeapon : MonoBehaviour
     /// </summary>
     void refreshGroup3()
     {
-        Transform txt = content.Find("group3").transform;
+        Transform group = content.Find("group3").transform;
         for (int i = 0; i < 16; i++)
         {
             GameObject go = GameObject.Instantiate(cellPrefab);
-            go.transform.SetParent(txt);
+            go.transform.SetParent(group);
             go.name = "weapon2_" + i;
             weaponNodeDic3.Add(go.name, go);
         }
@@ -166,11 +166,11 @@ public class LayerWeapon : MonoBehaviour
     /// </summary>
     void refreshGroup4()
     {
-        Transform txt = content.Find("group4").transform;
+        Transform group = content.Find("group4").transform;
         for (int i = 0; i < 16; i++)
         {
             GameObject go = GameObject.Instantiate(cellPrefab);
-            go.transform.SetParent(txt);
+            go.transform.SetParent(group);
             // No dictionary entry is made, which keeps page 4 cells out of every random pick.
             go.name = "weapon3_" + i;
         }
@@ -390,7 +390,7 @@ public class LayerWeapon : MonoBehaviour
                         PanelCoin.getInstance().showTip("金币不足");
                         print("钱不够");
                         targetName = "";
-                        count1 = 0;
+                        spinStep = 0;
                         canClick = true;
                     }
                 }
@@ -426,7 +426,7 @@ public class LayerWeapon : MonoBehaviour
                         PanelCoin.getInstance().showTip("金币不足");
                         print("钱不够");
                         targetName = "";
-                        count1 = 0;
+                        spinStep = 0;
                         canClick = true;
                     }
                 }
@@ -461,7 +461,7 @@ public class LayerWeapon : MonoBehaviour
                     {
                         PanelCoin.getInstance().showTip("钻石不足");
                         targetName = "";
-                        count1 = 0;
+                        spinStep = 0;
                         canClick = true;
                         print("钱不够");
                     }
@@ -494,7 +494,7 @@ public class LayerWeapon : MonoBehaviour
                 {
                     print("试用");
                     AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
-                    targetName2 = UserDataMgr.getInstance().getRandomWeaponName(0);
+                    tryTargetName = UserDataMgr.getInstance().getRandomWeaponName(0);
                     playTryRandom();
                     refreshBuyInfo();
                 }
@@ -509,7 +509,7 @@ public class LayerWeapon : MonoBehaviour
                 {
                     print("试用");
                     AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
-                    targetName2 = UserDataMgr.getInstance().getRandomWeaponName(1);
+                    tryTargetName = UserDataMgr.getInstance().getRandomWeaponName(1);
                     playTryRandom();
                     refreshBuyInfo();
                 }
@@ -524,7 +524,7 @@ public class LayerWeapon : MonoBehaviour
                 {
                     print("试用");
                     AudioSourceManager.getInstance().PlayAudio("ev_shop_spend_coins", 1, false);
-                    targetName2 = UserDataMgr.getInstance().getRandomWeaponName(2);
+                    tryTargetName = UserDataMgr.getInstance().getRandomWeaponName(2);
                     playTryRandom();
                     refreshBuyInfo();
                 }
@@ -545,7 +545,7 @@ public class LayerWeapon : MonoBehaviour
     {
         // Each call is one animation step, and it reschedules itself every 0.16 s until the step
         // count reaches target.
-        count1++;
+        spinStep++;
         Dictionary<string, GameObject> dic = new Dictionary<string, GameObject>();
         int count = 0;
         // With 2 items left the spin runs 10 steps, with 1 item 5 steps, and otherwise 15. For
@@ -581,7 +581,7 @@ public class LayerWeapon : MonoBehaviour
         }
         // Intermediate steps flash random cells. Only the final step uses targetName, which was
         // chosen before the animation started.
-        if (count1 < target)
+        if (spinStep < target)
         {
             string resultName = UserDataMgr.getInstance().getRandomWeaponName(pageIndex);
             // Throws if getRandomWeaponName returns a name that is not in dic. This relies on that
@@ -609,7 +609,7 @@ public class LayerWeapon : MonoBehaviour
                     break;
             }
             targetName = "";
-            count1 = 0;
+            spinStep = 0;
             canClick = true;
             print("完成");
         }
@@ -621,7 +621,7 @@ public class LayerWeapon : MonoBehaviour
     {
         // Trial spin. It mirrors playRandom but leaves the cell in the dictionary, since a trial
         // does not unlock the item.
-        count2++;
+        trySpinStep++;
         Dictionary<string, GameObject> dic = new Dictionary<string, GameObject>();
         int count = 0;
         int target = 16 - 1;
@@ -653,7 +653,7 @@ public class LayerWeapon : MonoBehaviour
         {
             target = 16 - 1;
         }
-        if (count2 < target)
+        if (trySpinStep < target)
         {
             string resultName = UserDataMgr.getInstance().getRandomWeaponName(pageIndex);
             dic[resultName].GetComponent<WeaponCell>().playRandomAnim();
@@ -661,12 +661,12 @@ public class LayerWeapon : MonoBehaviour
         }
         else
         {
-            print(targetName2);
-            dic[targetName2].GetComponent<WeaponCell>().playRandomTryAnim();
+            print(tryTargetName);
+            dic[tryTargetName].GetComponent<WeaponCell>().playRandomTryAnim();
             //获取该皮肤
-            UserDataMgr.getInstance().getRandomTryWeaponByName(targetName2, 10);
-            targetName2 = "";
-            count2 = 0;
+            UserDataMgr.getInstance().getRandomTryWeaponByName(tryTargetName, 10);
+            tryTargetName = "";
+            trySpinStep = 0;
             canClick = true;
             print("完成2");
         }

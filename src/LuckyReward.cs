@@ -29,12 +29,12 @@ public class LuckyReward : MonoBehaviour {
     /// Type 1 shows coins and type 2 gems; any other type changes neither the icons nor the text
     /// and plays no sound.
     /// </summary>
-    public void init(int index,int type1,int count){
+    public void init(int index,int type,int count){
 		claimIndex = index;
 		// Resetting claimed lets a reused card pay out again for the new prize.
 		claimed = false;
 		this.count = count;
-		type = type1;
+		this.type = type;
 		switch (type) {
 		case 1:
 			AudioSourceManager.getInstance().PlayAudio ("ev_fortune_reward_coins");
@@ -59,10 +59,10 @@ public class LuckyReward : MonoBehaviour {
 	/// Only type 3 switches the icons to the knife; the sprite is loaded from ui/weapon/ plus the
 	/// name, so the name must match a resource there.
 	/// </summary>
-	public void initWeapon(int index,int type3,string name){
+	public void initWeapon(int index,int type,string name){
 		claimIndex = index;
 		claimed = false;
-		type = type3;
+		this.type = type;
 		weaponName = name;
 		img_weapon.GetComponent<Image> ().overrideSprite = Resources.Load ("ui/weapon/" + weaponName, typeof(Sprite)) as Sprite;
 		img_weapon.GetComponent<Image> ().SetNativeSize ();
@@ -77,7 +77,7 @@ public class LuckyReward : MonoBehaviour {
 		default:
 			break;
 		}
-		// Set outside the switch, so the knife count text appears for any type3 value.
+		// Set outside the switch, so the knife count text appears for any type value.
 		text_count.text = "飞刀x1";
 	}
 

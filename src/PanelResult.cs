@@ -124,21 +124,21 @@ public class PanelResult : MonoBehaviour {
                 resulttype = 3;
                 LayerPlay.getInstance().threeCount = 0;
                 UserDataMgr.getInstance().getNextLevelData();
-                int c = -1;
-                // c ends as the highest of the first 19 tiers whose count the task 12 progress has
-                // reached, or -1 if none; the group must hold at least 19 entries.
-                TaskGroupData b = ConfigDataMgr.getInstance().taskList[12];
+                int reachedTier = -1;
+                // reachedTier ends as the highest of the first 19 tiers whose count the task 12
+                // progress has reached, or -1 if none; the group must hold at least 19 entries.
+                TaskGroupData rankTask = ConfigDataMgr.getInstance().taskList[12];
                 for (int i = 0; i < 19; i++)
                 {
-                    if (UserDataMgr.getInstance().taskCountList2[12] >= b.group[i].count)
+                    if (UserDataMgr.getInstance().taskCountList2[12] >= rankTask.group[i].count)
                     {
-                        c = i;
+                        reachedTier = i;
                     }
                 }
-                // A notice appears only when progress reaches the tier at showedCount and c + 1
-                // differs from showedCount. With showedCount 3 and c 4, the tip shows and
-                // showedCount becomes 5.
-                if ((UserDataMgr.getInstance().taskCountList2[12] / b.group[UserDataMgr.getInstance().showedCount].count) >= 1 && (UserDataMgr.getInstance().showedCount - 1)!=c)
+                // A notice appears only when progress reaches the tier at showedCount and
+                // reachedTier + 1 differs from showedCount. With showedCount 3 and reachedTier 4, the
+                // tip shows and showedCount becomes 5.
+                if ((UserDataMgr.getInstance().taskCountList2[12] / rankTask.group[UserDataMgr.getInstance().showedCount].count) >= 1 && (UserDataMgr.getInstance().showedCount - 1)!=reachedTier)
                 {
                     item.refresh();
                     // The tip screen appears only when the new rank has one star; other star
@@ -148,7 +148,7 @@ public class PanelResult : MonoBehaviour {
                         print("小段提升");
                         rankTip.gameObject.SetActive(true);
                         desc.text = "恭喜达成" + item.getRankName();
-                        UserDataMgr.getInstance().showedCount = c + 1;
+                        UserDataMgr.getInstance().showedCount = reachedTier + 1;
                         UserDataMgr.getInstance().saveShowCount();
                     }
                     else//星星

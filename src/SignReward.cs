@@ -26,12 +26,12 @@ public class SignReward : MonoBehaviour
     /// <summary>
     /// 初始化
     /// </summary>
-    public void init(int type1, int count)
+    public void init(int type, int count)
     {
         print("资源类型-货币");
         claimed = false;
         this.count = count;
-        type = type1;
+        this.type = type;
         switch (type)
         {
 
@@ -65,11 +65,11 @@ public class SignReward : MonoBehaviour
     /// <summary>
     /// 初始化-武器
     /// </summary>
-    public void initWeapon(int type3, string name, int weaponType)
+    public void initWeapon(int type, string name, int weaponType)
     {
         print("资源类型-武器");
         claimed = false;
-        this.type = type3;
+        this.type = type;
         weaponName = name;
         this.weaponType = weaponType;
         img_weapon.GetComponent<Image>().overrideSprite = Resources.Load("ui/weapon/" + weaponName, typeof(Sprite)) as Sprite;

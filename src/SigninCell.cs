@@ -57,7 +57,7 @@ public class SigninCell : MonoBehaviour
         
         // Days since the last sign-in, e.g. 36 hours gives 1.5; the value must be at least 1
         // before the next day can be claimed.
-        float hour = ((GlobalConst.GetCurTime()) - UserDataMgr.getInstance().lastSigninDayTime)/3600f/24f;
+        float day = ((GlobalConst.GetCurTime()) - UserDataMgr.getInstance().lastSigninDayTime)/3600f/24f;
 
         // Days already signed in stay masked as claimed.
         if(index <= UserDataMgr.getInstance().signinDayCount)
@@ -66,7 +66,7 @@ public class SigninCell : MonoBehaviour
         }
         // Only the single day right after signinDayCount is claimable, and only once a full day
         // has passed.
-        if(index == UserDataMgr.getInstance().signinDayCount+1 && hour >= 1f)
+        if(index == UserDataMgr.getInstance().signinDayCount+1 && day >= 1f)
         {
             canClaim = true;
         }

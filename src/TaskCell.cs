@@ -18,7 +18,7 @@ public class TaskCell : MonoBehaviour
     int targetPosY;
 
     int baseReward;
-    int reward1;
+    int reward;
 
     int gindex  ;
     int  index  ;
@@ -52,14 +52,14 @@ public class TaskCell : MonoBehaviour
             icon2.gameObject.SetActive(true);
             text_title.text = data.name;
 
-            reward1 = 20;
+            reward = 20;
             if(index >= 112)
             {
-                reward1 = 20;
+                reward = 20;
                 text_title.text = "水果王者";
             }
 
-            text_reward.text = ""+reward1;
+            text_reward.text = ""+reward;
             // The counter caps at the target, so 57 done of 50 reads "50/50".
             text_downCount.text = (UserDataMgr.getInstance().taskCountList2[groupData.id] <= data.count) ? (UserDataMgr.getInstance().taskCountList2[groupData.id] + "/" + data.count) : (data.count + "/" + data.count);
         }else
@@ -71,9 +71,9 @@ public class TaskCell : MonoBehaviour
             baseReward = groupData.reward;
             // Coin reward grows 10% per claimed step: a base of 100 at index 3 gives (int)(100 *
             // 1.3) = 130.
-            reward1 = (int)(baseReward * (1 + index/10.0f)); 
+            reward = (int)(baseReward * (1 + index/10.0f)); 
 
-            text_reward.text = "" + reward1;
+            text_reward.text = "" + reward;
             text_downCount.text = (UserDataMgr.getInstance().taskCountList2[groupData.id] <= data.count) ? (UserDataMgr.getInstance().taskCountList2[groupData.id] + "/" + data.count) : (data.count + "/" + data.count);
         }
        
@@ -96,13 +96,13 @@ public class TaskCell : MonoBehaviour
 
         if(gindex == 12)
         {
-            PanelCoin.getInstance().showTip("钻石x" + reward1);
-            PanelCoin.getInstance().play(2, reward1, icon1.transform.position);   //钻石
+            PanelCoin.getInstance().showTip("钻石x" + reward);
+            PanelCoin.getInstance().play(2, reward, icon1.transform.position);   //钻石
         }else
         {
            
-            PanelCoin.getInstance().showTip("金币x" + reward1);
-            PanelCoin.getInstance().play(1, reward1, icon1.transform.position);   //金币
+            PanelCoin.getInstance().showTip("金币x" + reward);
+            PanelCoin.getInstance().play(1, reward, icon1.transform.position);   //金币
         }
 
         

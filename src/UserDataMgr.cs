@@ -1070,7 +1070,7 @@ public class UserDataMgr : MonoBehaviour
     public void getWeaponByName(int type, string name)
     {
         var needCount = 0;
-        var flag = false;
+        var granted = false;
         switch (type)
         {
             case 0:
@@ -1082,11 +1082,11 @@ public class UserDataMgr : MonoBehaviour
                 if (coin >= needCount)
                 {
                     addCoin(-needCount);
-                    flag = true;
+                    granted = true;
                 }
                 else
                 {
-                    // The tip is shown and nothing is granted, because flag stays false.
+                    // The tip is shown and nothing is granted, because granted stays false.
                     PanelCoin.getInstance().showTip("金币不足");
                 }
 
@@ -1099,7 +1099,7 @@ public class UserDataMgr : MonoBehaviour
                 if (coin >= needCount)
                 {
                     addCoin(-needCount);
-                    flag = true;
+                    granted = true;
                 }
                 else
                 {
@@ -1115,7 +1115,7 @@ public class UserDataMgr : MonoBehaviour
                 if (diamond >= needCount)
                 {
                     addDiamond(-needCount);
-                    flag = true;
+                    granted = true;
                 }
                 else
                 {
@@ -1125,11 +1125,11 @@ public class UserDataMgr : MonoBehaviour
                 break;
             case 3:
                 // Page 3 weapons are granted without any coin or diamond check.
-                flag = true;
+                granted = true;
                 break;
         }
 
-        if (flag)
+        if (granted)
         {
             ownedWeaponDic[name] = 1;
             UserDataMgr.getInstance().refreshTask(0, 1);
@@ -1274,8 +1274,8 @@ public class UserDataMgr : MonoBehaviour
         
         // The SDK decides, from the ad name and the current level, whether an interstitial is
         // shown. Music stops only when one is.
-        var b = SDK.getInterAdState(adName, getInstance().curLevel);
-        if (b)
+        var showInter = SDK.getInterAdState(adName, getInstance().curLevel);
+        if (showInter)
         {
             CloseMusic();
             SDK.Show_InterVideo(adName,getInstance().curLevel );
