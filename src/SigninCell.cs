@@ -181,7 +181,7 @@ public class SigninCell : MonoBehaviour
                    
 
                     // Permanent knife tries tiers 0, 1 and 2 in that order. An empty or null name,
-                    // or every tier count at 0, gives 200 of type 2 instead.
+                    // or every tier count at 0, gives 200 diamonds instead.
                     if (UserDataMgr.getInstance().count0 <= 0)
                     {
                         if (UserDataMgr.getInstance().count1 <= 0)
@@ -189,7 +189,7 @@ public class SigninCell : MonoBehaviour
                             if (UserDataMgr.getInstance().count2 <= 0)
                             {
                                 print("已获取初中高三级所有武器");
-                                reward.init(2, 200);
+                                reward.init((int)EnumItemType.Diamond, 200);
                             }
                             else
                             {
@@ -197,7 +197,7 @@ public class SigninCell : MonoBehaviour
                                 string weaponName3 = UserDataMgr.getInstance().getRandomWeaponName(2);
                                 if(weaponName3 == null || weaponName3 == "")
                                 {
-                                    reward.init(2, 200);
+                                    reward.init((int)EnumItemType.Diamond, 200);
                                     // This break leaves the switch, not the if.
                                     break;
                                 }
@@ -210,7 +210,7 @@ public class SigninCell : MonoBehaviour
 
                             if (weaponName3 == null || weaponName3 == "")
                             {
-                                reward.init(2, 200);
+                                reward.init((int)EnumItemType.Diamond, 200);
                                 break;
                             }
                             reward.initWeapon(4, weaponName3, 1);
@@ -222,7 +222,7 @@ public class SigninCell : MonoBehaviour
                         string weaponName3 = UserDataMgr.getInstance().getRandomWeaponName(0);
                         if (weaponName3 == null || weaponName3 == "")
                         {
-                            reward.init(2, 200);
+                            reward.init((int)EnumItemType.Diamond, 200);
                             break;
                         }
                         reward.initWeapon(4, weaponName3, 0);
@@ -246,7 +246,7 @@ public class SigninCell : MonoBehaviour
                     string weaponName = UserDataMgr.getInstance().getRandomWeaponName(data.count1);
                     if(weaponName == null || weaponName == "")
                     {
-                        reward.init(2, 100);
+                        reward.init((int)EnumItemType.Diamond, 100);
                         break;
                     }
                     reward.initWeapon(3, weaponName, data.count1);
@@ -263,7 +263,7 @@ public class SigninCell : MonoBehaviour
                             if (UserDataMgr.getInstance().count2 <= 0)
                             {
                                 print("已获取初中高三级所有武器");
-                                reward.init(2, 200);
+                                reward.init((int)EnumItemType.Diamond, 200);
                             }
                             else
                             {
@@ -271,7 +271,7 @@ public class SigninCell : MonoBehaviour
                                 string weaponName3 = UserDataMgr.getInstance().getRandomWeaponName(2);
                                 if (weaponName3 == null || weaponName3 == "")
                                 {
-                                    reward.init(2, 200);
+                                    reward.init((int)EnumItemType.Diamond, 200);
                                     break;
                                 }
                                 reward.initWeapon(4, weaponName3, 2);
@@ -283,7 +283,7 @@ public class SigninCell : MonoBehaviour
 
                             if (weaponName3 == null || weaponName3 == "")
                             {
-                                reward.init(2, 200);
+                                reward.init((int)EnumItemType.Diamond, 200);
                                 break;
                             }
                             reward.initWeapon(4, weaponName3, 1);
@@ -295,7 +295,7 @@ public class SigninCell : MonoBehaviour
                         string weaponName3 = UserDataMgr.getInstance().getRandomWeaponName(0);
                         if (weaponName3 == null || weaponName3 == "")
                         {
-                            reward.init(2, 200);
+                            reward.init((int)EnumItemType.Diamond, 200);
                             break;
                         }
                         reward.initWeapon(4, weaponName3, 0);

@@ -1,4 +1,4 @@
-// The home screen's jobs (issue 6) played through the host's scene: sign-in, tasks, settings, idle
+// The home screen's jobs played through the host's scene: sign-in, tasks, settings, idle
 // and offline rewards, the no-ad window, the rank badge and the debug tuning buttons.
 using System;
 using System.Linq;
