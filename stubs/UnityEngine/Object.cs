@@ -300,7 +300,7 @@ namespace UnityEngine
                 Debug.LogError("Trying to Invoke method: " + GetType().Name + "." + methodName + " couldn't be called.");
                 return;
             }
-            StubEngine.Schedule(time, this, () => m.Invoke(this, null), methodName);
+            StubEngine.Schedule(time, this, () => m.Invoke(this, null));
         }
 
     }

@@ -27,7 +27,6 @@ namespace UnityEngine
         {
             public float due;
             public MonoBehaviour owner;
-            public string name;
             public Action action;
         }
 
@@ -99,8 +98,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void Schedule(float delay, MonoBehaviour owner, Action action, string name = null) =>
-            timers.Add(new Timer { due = Time.time + Math.Max(delay, 0f), owner = owner, action = action, name = name });
+        internal static void Schedule(float delay, MonoBehaviour owner, Action action) =>
+            timers.Add(new Timer { due = Time.time + Math.Max(delay, 0f), owner = owner, action = action });
 
 
 
